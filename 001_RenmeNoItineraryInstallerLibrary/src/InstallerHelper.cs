@@ -71,9 +71,12 @@ namespace RenmeNo.Itinerary.InstallerLibrary
                     smartPath = GetStreamContent(fullPath, 1024);
                     // Keeps the text up to and including the last ".exe", dropping anything after
                     // it such as arguments or a trailing newline; e.g. "C:\App\Core.exe -x" gives
-                    // "C:\App\Core.exe". With no ".exe" present, LastIndexOf returns -1, so the
-                    // length is 3 and only the first three characters are kept.
-                    smartPath = smartPath.Substring(0, smartPath.LastIndexOf(".exe") + 4);
+                    // "C:\App\Core.exe". Text with no ".exe" is kept whole.
+                    int exeIndex = smartPath.LastIndexOf(".exe");
+                    if (exeIndex >= 0)
+                    {
+                        smartPath = smartPath.Substring(0, exeIndex + 4);
+                    }
                     FileInfo fi = new FileInfo(smartPath);
                     if (fi.Exists == true)
                     {
