@@ -34,7 +34,7 @@ namespace RenmeNo.Itinerary.Plugin.Common
             {
                 fd = e.NewValue as FlowDocument;
             }
-            richTextBox.Document = fd;
+            richTextBox.Document = fd ?? new FlowDocument();
         }
     }
 

@@ -15,6 +15,13 @@ namespace RenmeNo.Itinerary.Tests
             public DateTime Departure { get; set; }
         }
 
+        public class Fare
+        {
+            public string Carrier { get; set; }
+            internal int Seats { get; set; }
+            public string Route => Carrier + "/" + Seats;
+        }
+
         static readonly DateTime Departure = new DateTime(2026, 12, 14, 9, 30, 0);
 
         static List<Segment> Segments()
@@ -56,6 +63,20 @@ namespace RenmeNo.Itinerary.Tests
             Assert.Null(segments[1].Carrier);
             Assert.Null(segments[1].Seats);
             Assert.Equal(Departure.AddDays(1), segments[1].Departure);
+        }
+
+        [Fact]
+        public void ToList_SkipsGetOnlyPropertiesAndSetsNonPublicOnes()
+        {
+            DataTable table = new List<Fare> { new Fare { Carrier = "RN" } }.ToDataTable();
+            table.Columns.Add("Seats", typeof(int));
+            table.Rows[0]["Seats"] = 3;
+
+            Fare fare = table.ToList<Fare>()[0];
+
+            Assert.Equal("RN", fare.Carrier);
+            Assert.Equal(3, fare.Seats);
+            Assert.Equal("RN/3", fare.Route);
         }
 
         [Fact]
