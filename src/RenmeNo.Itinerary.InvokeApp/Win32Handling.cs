@@ -106,9 +106,9 @@ namespace RenmeNo.Itinerary.InvokeApp
                 // capacity is 13, and passing that capacity as wParam stops the copy from running
                 // past the buffer.
                 control = new StringBuilder(numberOfChars + 1);
-                // Message 13 is WM_GETTEXT; it copies at most wParam minus one characters, so text
-                // that grows between the two calls comes back cut to the measured length.
-                SendMessage(hWnd, 13, control.Capacity, control);
+                // WM_GETTEXT copies at most wParam minus one characters, so text that grows between
+                // the two calls comes back cut to the measured length.
+                SendMessage(hWnd, WM_GETTEXT, control.Capacity, control);
             }
             return control.ToString();
         }
