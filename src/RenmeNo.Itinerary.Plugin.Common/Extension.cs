@@ -42,7 +42,7 @@ namespace RenmeNo.Itinerary.Plugin.Common
 
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             var aTrueObjectPropertyNames =
-                typeof(TSource).GetProperties(flags).Cast<System.Reflection.PropertyInfo>().Where(aProp => aProp.CanWrite).
+                typeof(TSource).GetProperties(flags).Where(aProp => aProp.CanWrite).
                     Select(aProp => new { aProp.Name, Type = System.Nullable.GetUnderlyingType(aProp.PropertyType) ?? aProp.PropertyType }).
                     ToList();
 
@@ -58,9 +58,9 @@ namespace RenmeNo.Itinerary.Plugin.Common
                 var aTSource = new TSource();
                 foreach (var aProperty in commonProperties)
                 {
-                    System.Reflection.PropertyInfo propertyInfos = aTSource.GetType().GetProperty(aProperty.Name, flags);
+                    System.Reflection.PropertyInfo propertyInfo = aTSource.GetType().GetProperty(aProperty.Name, flags);
                     var value = (aRow[aProperty.Name] == System.DBNull.Value) ? null : aRow[aProperty.Name]; //if database field is nullable
-                    propertyInfos.SetValue(aTSource, value, null);
+                    propertyInfo.SetValue(aTSource, value, null);
                 }
                 dataList.Add(aTSource);
             }
