@@ -99,13 +99,13 @@ namespace RenmeNo.Itinerary.InstallerLibrary
         /// </summary>
         string GetStreamContent(string FilePath, int MAX_STR_LEN)
         {
-            string pluginName = string.Empty;
-            using (StreamReader Lines = new System.IO.StreamReader(FilePath))
+            string content = string.Empty;
+            using (StreamReader reader = new System.IO.StreamReader(FilePath))
             {
-                pluginName = Lines.ReadToEnd();
-                Lines.Close();
+                content = reader.ReadToEnd();
+                reader.Close();
             }
-            return pluginName;
+            return content;
         }
 
         /// <summary>
