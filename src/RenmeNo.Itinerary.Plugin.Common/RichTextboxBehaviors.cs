@@ -29,11 +29,7 @@ namespace RenmeNo.Itinerary.Plugin.Common
             {
                 return;
             }
-            FlowDocument fd = null;
-            if (e.NewValue is FlowDocument)
-            {
-                fd = e.NewValue as FlowDocument;
-            }
+            FlowDocument fd = e.NewValue as FlowDocument;
             richTextBox.Document = fd ?? new FlowDocument();
         }
     }
